@@ -1,0 +1,6 @@
+namespace Obravel.Notification.Common.Types
+{
+    public enum NotificationType
+    {
+    }
+}

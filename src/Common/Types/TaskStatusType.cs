@@ -1,0 +1,10 @@
+namespace Obravel.Notification.Common.Types
+{
+    public enum TaskStatusType
+    {
+        Wait,
+        Using,
+        Expire,
+        Deleted
+    }
+}
