@@ -58,16 +58,14 @@ namespace Enyim.Caching
             try
             {
                 using var client = new TcpClient(_host, _port);
-                var request = new MemoryStream();
-                request.Write(Encoding.UTF8.GetBytes(command + "\r\n"));
+                var stream = client.GetStream();
+                stream.Write(Encoding.UTF8.GetBytes(command + "\r\n"));
                 if (data != null)
                 {
-                    request.Write(data);
-                    request.Write("\r\n"u8);
+                    stream.Write(data);
+                    stream.Write("\r\n"u8);
                 }
 
-                var stream = client.GetStream();
-                stream.Write(request.ToArray());
                 return new StreamReader(stream, Encoding.ASCII).ReadLine();
             }
             catch (Exception e) when (e is SocketException || e is IOException)
